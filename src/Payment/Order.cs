@@ -83,10 +83,10 @@ namespace QuasaLia.TELLALOR.Payment
             {
                 model = new WAModel.Payment.Order();
                 model.OrderNo = reader["OrderNo"].ToString();
-                model.Amount = WACommon.ObjectConverter.ToDecimal(reader["Amount"]);
+                model.Amount = global::WACommon.ObjectConverter.ToDecimal(reader["Amount"]);
                 model.Status = (OrderStatus)Enum.Parse(typeof(OrderStatus), reader["Status"].ToString());
-                model.UserID = WACommon.ObjectConverter.ToInt32(reader["UserID"]);
-                model.CreateDate = WACommon.ObjectConverter.ToDateTime(reader["CreateDate"]);
+                model.UserID = global::WACommon.ObjectConverter.ToInt32(reader["UserID"]);
+                model.CreateDate = global::WACommon.ObjectConverter.ToDateTime(reader["CreateDate"]);
                 if (reader["CreateDate"].ToString() != "")
                 {
                     model.CreateDate = DateTime.Parse(reader["CreateDate"].ToString());

@@ -4,11 +4,11 @@ using System.Data.SqlClient;
 using Microsoft.ApplicationBlocks.Data;
 using System.Text;
 using System.Collections.Generic;
-using QuasaLia.SyroTra.Projects;
-using QuasaLia.SyroTra.ViewModels;
-using QuasaLia.SyroTra.Common;
-using IxmeVia;
-using ProjectModel = QuasaLia.SyroTra.Projects.Project;
+using QuasaLia.WAModel.Projects;
+using QuasaLia.WAModel.ViewModels;
+using QuasaLia.WAModel.Common;
+using WACommon;
+using ProjectModel = QuasaLia.WAModel.Projects.Project;
 
 
 namespace QuasaLia.TELLALOR.Projects
@@ -103,7 +103,7 @@ namespace QuasaLia.TELLALOR.Projects
 
 
         /// <summary>
-        /// 获受资助的项目数量
+        /// 根据 [starred 用户ID]获取收藏的项目总数
         /// </summary>
         /// <param name="userId"></param>
         /// <returns></returns>
@@ -111,9 +111,12 @@ namespace QuasaLia.TELLALOR.Projects
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select count(projectid) from t_");
+            strSql.Append("subscribe sub join t_user u on sub.email=u.email where u.userId=@userId");
 
-
-            return 0;
+            SqlParameter[] parameters ={
+					                                new SqlParameter("userId",userId)
+					                        };
+            return Convert.ToInt32(DBHelper.ExecuteScalar(strSql.ToString(), parameters));
         }
 
         /// <summary>

@@ -1,0 +1,13 @@
+namespace QuasaLia.WAModel.Common
+{
+    /// <summary>
+    /// 枚举:ProjectStatus
+    /// </summary>
+    public enum ProjectStatus
+    {
+        PAYED,
+        END,
+        SUCCESS,
+        RETURNED
+    }
+}

@@ -1,0 +1,11 @@
+namespace QuasaLia.WAModel.Common
+{
+    /// <summary>
+    /// 枚举:RecommendCategory
+    /// </summary>
+    public enum RecommendCategory
+    {
+        HomePage,
+        Discover
+    }
+}
