@@ -119,7 +119,7 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(projectReply, messageDAL.GetLastFrontUserProjectMessage(project.ProjectID, user.UserID).MessageID);
             Assert.Equal(proposalReply, messageDAL.GetLastFrontUserProposalMessage(user.UserID, proposal).MessageID);
             Assert.Equal(2, Data.Column(messageDAL.GetBackProposalMessageList(user.UserID), "ProposalId").Count(p => p == proposal.ToString()));
-            Assert.Equal(new[] { project.ProjectID.ToString() }, Data.Column(messageDAL.GetBackProjectMessageList(admin), "ProjectID"));
+            Assert.Equal(new[] { project.ProjectID.ToString(), project.ProjectID.ToString() }, Data.Column(messageDAL.GetBackProjectMessageList(admin), "ProjectID"));
         }
 
         [Fact]
