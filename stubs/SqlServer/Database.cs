@@ -30,6 +30,9 @@ namespace SqlServerStandIn
 
     internal sealed class Database : IDisposable
     {
+        /// <summary>How dates are stored (parameters and GETDATE alike): text in this form is a datetime value.</summary>
+        private static readonly Regex StoredDate = new Regex(@"^\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}\.\d{3}$");
+
         private readonly SqliteConnection connection;
         private readonly SemaphoreSlim gate = new SemaphoreSlim(1, 1);
         private readonly Dictionary<string, string> procedures = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -170,6 +173,7 @@ namespace SqlServerStandIn
             if (kind == null)
             {
                 kind = anyText ? ColumnKind.NVarChar : anyReal ? ColumnKind.Float : !allInt ? ColumnKind.BigInt : ColumnKind.Int;
+                if (anyText && rows.TrueForAll(r => r[i] == null || (r[i] is string && StoredDate.IsMatch((string)r[i])))) kind = ColumnKind.DateTime;
                 if (!anyText && !anyReal && allInt && rows.TrueForAll(r => r[i] == null)) kind = ColumnKind.NVarChar;
             }
             ResultColumn column = new ResultColumn { Name = name, Kind = kind.Value };
@@ -185,7 +189,8 @@ namespace SqlServerStandIn
 
         private static ColumnKind? FromDeclared(string t)
         {
-            if (string.IsNullOrEmpty(t)) return null;
+            // no declared type, or only the storage class SQLite reports for an expression: the values tell
+            if (string.IsNullOrEmpty(t) || t == "integer" || t == "real" || t == "text" || t == "blob") return null;
             if (t.Contains("bigint")) return ColumnKind.BigInt;
             if (t.Contains("int")) return ColumnKind.Int;
             if (t == "bit") return ColumnKind.Bit;
