@@ -11,7 +11,6 @@ namespace SqlServerStandIn
 {
     internal sealed class TdsSession
     {
-        private static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
         private static long transactionCounter;
 
         private readonly TcpClient client;
@@ -148,7 +147,7 @@ namespace SqlServerStandIn
             int requested = BitConverter.ToInt32(message, 8);
             if (requested >= 512 && requested <= 32767) packetSize = requested;
             w.EnvChange(1, Utf16("master"), Utf16("master"), true);
-            w.EnvChange(7, Collation, new byte[0], false);
+            w.EnvChange(7, TdsWriter.Collation, new byte[0], false);
             // LOGINACK: interface SQL, TDS 7.4, program name, version
             TdsWriter ack = new TdsWriter();
             ack.Byte(1);
@@ -186,7 +185,6 @@ namespace SqlServerStandIn
             int nameLength = r.UShort();
             string procName = nameLength == 0xFFFF ? "#" + r.UShort() : r.Unicode(nameLength);
             r.UShort();
-            List<string> names = new List<string>();
             List<object> values = new List<object>();
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             while (!r.End)
@@ -194,7 +192,6 @@ namespace SqlServerStandIn
                 string name = r.Unicode(r.Byte());
                 byte status = r.Byte();
                 object value = r.TypedValue();
-                names.Add(name);
                 values.Add(value);
                 if ((status & 0x02) == 0 && name.Length > 0)
                 {

@@ -9,7 +9,8 @@ namespace SqlServerStandIn
 {
     internal sealed class TdsWriter
     {
-        private static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        /// <summary>SQL_Latin1_General_CP1_CI_AS: the server collation, sent at login and with each text column.</summary>
+        public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
         private static readonly DateTime BaseDate = new DateTime(1900, 1, 1);
         private readonly MemoryStream buffer = new MemoryStream();
 
