@@ -73,13 +73,13 @@ namespace QuasaLia.TELLALOR.Tests
             Management.Subscribe subscribeDAL = new Management.Subscribe();
             WAModel.Users.User owner = Data.NewUser("window");
             string email = Data.Unique("window") + "@test.example";
-            foreach (double hours in new[] { -1, 47, 49 })
+            foreach (double hours in new[] { -1, 47.5, 49.5 })
             {
                 WAModel.Projects.Project project = Data.NewProject(owner.UserID, "window " + hours, dueDays: hours / 24);
                 subscribeDAL.Add(new WAModel.Management.Subscribe { ProjectID = project.ProjectID, Email = email, CreatedTime = Data.Now });
             }
 
-            Assert.Equal(new[] { "window 47" }, subscribeDAL.GetNoticeSubscribeList().Rows.Cast<System.Data.DataRow>()
+            Assert.Equal(new[] { "window 47.5" }, subscribeDAL.GetNoticeSubscribeList().Rows.Cast<System.Data.DataRow>()
                 .Where(r => r["email"].ToString() == email).Select(r => r["ProjectName"].ToString()));
         }
 
