@@ -185,14 +185,14 @@ namespace SqlServerStandIn
             int nameLength = r.UShort();
             string procName = nameLength == 0xFFFF ? "#" + r.UShort() : r.Unicode(nameLength);
             r.UShort();
-            List<object> values = new List<object>();
+            object statement = null;
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             while (!r.End)
             {
                 string name = r.Unicode(r.Byte());
                 byte status = r.Byte();
                 object value = r.TypedValue();
-                values.Add(value);
+                if (statement == null) statement = value;
                 if ((status & 0x02) == 0 && name.Length > 0)
                 {
                     parameters[name.ToLowerInvariant()] = value;
@@ -201,7 +201,7 @@ namespace SqlServerStandIn
             if (procName == "#10")
             {
                 // sp_executesql: @stmt, @params, then the statement's parameters
-                string sql = (string)values[0];
+                string sql = (string)statement;
                 Run(w, true, results => database.Execute(sql, parameters, results));
             }
             else

@@ -11,7 +11,8 @@ namespace SqlServerStandIn
     {
         /// <summary>SQL_Latin1_General_CP1_CI_AS: the server collation, sent at login and with each text column.</summary>
         public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
-        private static readonly DateTime BaseDate = new DateTime(1900, 1, 1);
+        /// <summary>Day zero of the TDS datetime type.</summary>
+        public static readonly DateTime BaseDate = new DateTime(1900, 1, 1);
         private readonly MemoryStream buffer = new MemoryStream();
 
         public byte[] ToArray() { return buffer.ToArray(); }
@@ -125,7 +126,7 @@ namespace SqlServerStandIn
 
     internal sealed class TdsReader
     {
-        private static readonly DateTime BaseDate = new DateTime(1900, 1, 1);
+        private static readonly DateTime BaseDate = TdsWriter.BaseDate;
         private readonly byte[] data;
         private int pos;
 
