@@ -63,7 +63,9 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(new[] { project.ProjectName }, Data.Column(projectDAL.GetList("ProjectID=" + id).Tables[0], "ProjectName"));
             Data.NewProject(owner.UserID, "J11 second");
             Assert.Equal(new[] { "J11 second" }, Data.Column(projectDAL.GetList(1, "UserID=" + owner.UserID, "ProjectID desc").Tables[0], "ProjectName"));
-            Assert.Equal(new[] { project.ProjectName, "J11 second" }, projectDAL.GetModelList("UserID=" + owner.UserID).Select(p => p.ProjectName));
+            List<WAModel.Projects.Project> listed = projectDAL.GetModelList("UserID=" + owner.UserID);
+            Assert.Equal(new[] { project.ProjectName, "J11 second" }, listed.Select(p => p.ProjectName));
+            Assert.Equal(("CC", added.CreateTime), (listed[0].CreationCode, listed[0].CreateTime));
 
             projectDAL.Delete(id);
             Assert.False(projectDAL.Exists(id));

@@ -172,6 +172,11 @@ namespace QuasaLia.TELLALOR.Projects
                     model.ADContent = dt.Rows[n]["ADContent"].ToString();
                     model.ADPhoto = dt.Rows[n]["ADPhoto"].ToString();
                     model.Editor = dt.Rows[n]["Editor"].ToString();
+                    model.CreationCode = dt.Rows[n]["CreationCode"].ToString();
+                    if (dt.Rows[n]["CreateTime"].ToString() != "")
+                    {
+                        model.CreateTime = DateTime.Parse(dt.Rows[n]["CreateTime"].ToString());
+                    }
                     modelList.Add(model);
                 }
             }
