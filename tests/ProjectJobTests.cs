@@ -124,11 +124,11 @@ namespace QuasaLia.TELLALOR.Tests
             WAModel.Users.User owner = Data.NewUser("j14");
             WAModel.Users.User backer = Data.NewUser("j14b");
             WAModel.Projects.Project hot = Data.NewProject(owner.UserID, "J14 hot", status: "SUCCESS", goal: 100m, dueDays: 2);
-            WAModel.Projects.Project old = Data.NewProject(owner.UserID, "J14 old", status: "END", goal: 5000m, dueDays: 20, createdDaysAgo: 10);
+            WAModel.Projects.Project old = Data.NewProject(owner.UserID, "J14 old", status: "END", goal: 100m, dueDays: 20, createdDaysAgo: 10);
             Data.NewProject(owner.UserID, "J14 running", goal: 500m, dueDays: 1);
             Data.Back(hot.ProjectID, backer.UserID, 150m, "PAID");
             Data.Back(hot.ProjectID, backer.UserID, 70m, "CANCELED");
-            Data.Back(old.ProjectID, backer.UserID, 100m, "LOCKED");
+            Data.Back(old.ProjectID, backer.UserID, 29m, "LOCKED");
 
             List<ProjectShowModel> all = projectDAL.GetProjectShowModelList("project.ProjectName like 'J14%'", 1, 10);
             Assert.Equal(new[] { "J14 running", "J14 old", "J14 hot" }, all.Select(p => p.ProjectName));
@@ -138,13 +138,13 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(150, shown.TotalBackPercentage);
             Assert.Equal(2, shown.DueDays);
             Assert.Equal(owner.NickName, shown.UserName);
-            Assert.Equal(2, all[1].TotalBackPercentage);
+            Assert.Equal(29, all[1].TotalBackPercentage);
 
             Assert.Equal(new[] { "J14 hot" }, Names(projectDAL.GetNewestProjectShowModelList(1, 1000), "J14"));
             Assert.Equal(new[] { "J14 hot" }, Names(projectDAL.GetHotProjectShowModelList(1, 1000), "J14"));
             Assert.Equal(new[] { "J14 hot" }, Names(projectDAL.GetEndingProjectShowModelList(1, 1000), "J14"));
             Assert.Equal(new[] { "J14 hot" }, Names(projectDAL.GetBackMoreThan100ProjectShowModelList(1, 1000), "J14"));
-            Assert.Equal(new[] { "J14 hot" }, Names(projectDAL.GetWeiWeiProjectShowModelList(1, 1000), "J14"));
+            Assert.Equal(new[] { "J14 hot", "J14 old" }, Names(projectDAL.GetWeiWeiProjectShowModelList(1, 1000), "J14"));
         }
 
         [Fact]
@@ -173,18 +173,18 @@ namespace QuasaLia.TELLALOR.Tests
             Data.City(9302, "Xining");
             WAModel.Users.User owner = Data.NewUser("j16");
             WAModel.Users.User backer = Data.NewUser("j16b");
-            WAModel.Projects.Project project = Data.NewProject(owner.UserID, "J16 detail", status: ProjectStatus.RETURNED.ToString(), goal: 200m, dueDays: 10, cityCode: "9302");
+            WAModel.Projects.Project project = Data.NewProject(owner.UserID, "J16 detail", status: ProjectStatus.RETURNED.ToString(), goal: 1000m, dueDays: 10, cityCode: "9302");
             WAModel.Projects.Project overdue = Data.NewProject(owner.UserID, "J16 overdue", createdDaysAgo: 1);
-            Data.Back(project.ProjectID, backer.UserID, 50m, "PAID");
-            Data.Back(project.ProjectID, backer.UserID, 30m, "LOCKED");
+            Data.Back(project.ProjectID, backer.UserID, 10.10m, "PAID");
+            Data.Back(project.ProjectID, backer.UserID, 20.20m, "LOCKED");
             Data.Back(project.ProjectID, backer.UserID, 999m, "CANCELED");
             Data.Back(overdue.ProjectID, backer.UserID, 10m, BackStatus.OVERDUE.ToString());
             new Management.Subscribe().Add(new WAModel.Management.Subscribe { ProjectID = project.ProjectID, Email = backer.Email, CreatedTime = Data.Now });
 
             ProjectViewModel view = projectDAL.GetProjectViewModelByProjectID(project.ProjectID).Single();
-            Assert.Equal(80m, view.TotalBackAmount);
+            Assert.Equal(30.30m, view.TotalBackAmount);
             Assert.Equal(2, view.BackCount);
-            Assert.Equal(40m, view.Percentage);
+            Assert.Equal(3.03m, view.Percentage);
             Assert.Equal(10, view.DuaDays);
             Assert.Equal("Xining", view.Location);
             Assert.Equal(9302, view.CityCode);

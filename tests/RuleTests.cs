@@ -60,7 +60,7 @@ namespace QuasaLia.TELLALOR.Tests
             string email = Data.Unique("rollback") + "@test.example";
             subscribeDAL.Add(new WAModel.Management.Subscribe { ProjectID = 701, Email = email, CreatedTime = Data.Now });
 
-            Assert.Throws<SqlException>(() => subscribeDAL.UpdateSubscribe(new[] { "702", null }, email));
+            Assert.Throws<SqlException>(() => subscribeDAL.UpdateSubscribe(new[] { "702", "x1" }, email));
 
             Assert.Equal(1, subscribeDAL.GetCountByUserEmail(email));
             Assert.NotNull(subscribeDAL.GetModel(email, 701));

@@ -138,7 +138,7 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(added.NickName, userDAL.GetUserInfoByAddress(added.HomepageAddress).NickName);
             Assert.Null(userDAL.GetUserInfoByAddress("no one's"));
 
-            user.NickName += " v2";
+            user.NickName += " Élodie";
             user.Status = "ACTIVE";
             user.Authenticated = true;
             user.HomepageAddressEdited = true;
@@ -149,7 +149,7 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal("ACTIVE", updated.Status);
             Assert.Equal(new[] { user.NickName }, Data.Column(userDAL.GetList("UserID=" + id).Tables[0], "NickName"));
             Assert.Equal(new[] { user.Email }, Data.Column(userDAL.GetList(1, "UserID>=" + id, "UserID").Tables[0], "Email"));
-            Assert.True(userDAL.NickNameExist(user.NickName));
+            Assert.True(userDAL.NickNameExist(user.NickName.ToLowerInvariant()));
             Assert.False(userDAL.NickNameExist(added.NickName));
             Assert.True(userDAL.EmailExist(added.Email));
             Assert.Equal(user.NickName, userDAL.GetUserNameByHomepageAddress(added.HomepageAddress));

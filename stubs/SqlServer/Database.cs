@@ -1,6 +1,7 @@
 // Stand-in for Microsoft SQL Server: one fresh in-memory SQLite database loaded from the T-SQL schema.
-// Every answer is what SQLite computes; requests run one at a time, and a session in a transaction holds the
-// database until it commits or rolls back.
+// Every answer is what SQLite computes, with SQL Server's case-insensitive text comparison, a non-integer number
+// answered as decimal at the digits a double holds, and CONVERT(int, x) truncating that decimal; requests run one
+// at a time, and a session in a transaction holds the database until it commits or rolls back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +11,7 @@ using Microsoft.Data.Sqlite;
 
 namespace SqlServerStandIn
 {
-    internal enum ColumnKind { Int, BigInt, Bit, Decimal, Float, DateTime, NVarChar }
+    internal enum ColumnKind { Int, BigInt, Bit, Decimal, DateTime, NVarChar }
 
     internal sealed class ResultColumn
     {
@@ -41,9 +42,13 @@ namespace SqlServerStandIn
         {
             connection = new SqliteConnection("Data Source=:memory:");
             connection.Open();
+            connection.CreateCollation("NOCASE", (a, b) => string.Compare(a, b, StringComparison.InvariantCultureIgnoreCase));
+            connection.CreateFunction("like", (string pattern, string text) => pattern == null || text == null ? (bool?)null
+                : Regex.IsMatch(text, "^" + Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline));
+            connection.CreateFunction("convert_int", (object v) => v is double ? (long)(decimal)(double)v : v);
             foreach (string batch in Regex.Split(schema, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
             {
-                Match procedure = Regex.Match(batch, @"^(?:\s|--[^\n]*\n)*CREATE\s+PROC(?:EDURE)?\s+(?:dbo\.)?(\w+)(.*?)\bAS\b(.*)$", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+                Match procedure = Regex.Match(batch, @"^\s*CREATE\s+PROCEDURE\s+(\w+)(.*?)\bAS\b(.*)$", RegexOptions.Singleline | RegexOptions.IgnoreCase);
                 if (procedure.Success)
                 {
                     procedures[procedure.Groups[1].Value] = procedure.Groups[3].Value;
@@ -88,7 +93,7 @@ namespace SqlServerStandIn
         public void ExecuteProcedure(string name, Dictionary<string, object> parameters, List<StatementResult> results)
         {
             string body;
-            if (!procedures.TryGetValue(name.Replace("dbo.", ""), out body))
+            if (!procedures.TryGetValue(name, out body))
             {
                 throw new InvalidOperationException("Could not find stored procedure '" + name + "'.");
             }
@@ -119,7 +124,7 @@ namespace SqlServerStandIn
         {
             if (value == null) return DBNull.Value;
             if (value is bool) return (bool)value ? 1L : 0L;
-            if (value is decimal || value is float) return System.Convert.ToDouble(value, CultureInfo.InvariantCulture);
+            if (value is decimal) return System.Convert.ToDouble(value, CultureInfo.InvariantCulture);
             if (value is DateTime) return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
             return value;
         }
@@ -172,7 +177,7 @@ namespace SqlServerStandIn
             }
             if (kind == null)
             {
-                kind = anyText ? ColumnKind.NVarChar : anyReal ? ColumnKind.Float : !allInt ? ColumnKind.BigInt : ColumnKind.Int;
+                kind = anyText ? ColumnKind.NVarChar : anyReal ? ColumnKind.Decimal : !allInt ? ColumnKind.BigInt : ColumnKind.Int;
                 if (anyText && rows.TrueForAll(r => r[i] == null || (r[i] is string && StoredDate.IsMatch((string)r[i])))) kind = ColumnKind.DateTime;
                 if (!anyText && !anyReal && allInt && rows.TrueForAll(r => r[i] == null)) kind = ColumnKind.NVarChar;
             }
@@ -191,14 +196,11 @@ namespace SqlServerStandIn
         {
             // no declared type, or only the storage class SQLite reports for an expression: the values tell
             if (string.IsNullOrEmpty(t) || t == "integer" || t == "real" || t == "text" || t == "blob") return null;
-            if (t.Contains("bigint")) return ColumnKind.BigInt;
-            if (t.Contains("int")) return ColumnKind.Int;
+            if (t == "int") return ColumnKind.Int;
             if (t == "bit") return ColumnKind.Bit;
-            if (t.StartsWith("decimal") || t.StartsWith("numeric") || t.StartsWith("money")) return ColumnKind.Decimal;
-            if (t.Contains("float") || t.Contains("real") || t.Contains("double")) return ColumnKind.Float;
-            if (t.Contains("date") || t.Contains("time")) return ColumnKind.DateTime;
-            if (t.Contains("char") || t.Contains("text")) return ColumnKind.NVarChar;
-            return null;
+            if (t.StartsWith("decimal")) return ColumnKind.Decimal;
+            if (t == "datetime") return ColumnKind.DateTime;
+            return ColumnKind.NVarChar;
         }
 
         private static bool Fits(ColumnKind kind, object v)
@@ -209,8 +211,7 @@ namespace SqlServerStandIn
                 case ColumnKind.Int: return v is long && (long)v >= int.MinValue && (long)v <= int.MaxValue;
                 case ColumnKind.BigInt: return v is long;
                 case ColumnKind.Bit: return v is long && ((long)v == 0 || (long)v == 1);
-                case ColumnKind.Decimal:
-                case ColumnKind.Float: return v is long || v is double;
+                case ColumnKind.Decimal: return v is long || v is double;
                 case ColumnKind.DateTime: return v is string && DateTime.TryParse((string)v, CultureInfo.InvariantCulture, DateTimeStyles.None, out unused);
                 default: return true;
             }
@@ -224,9 +225,8 @@ namespace SqlServerStandIn
                 case ColumnKind.BigInt: return (long)v;
                 case ColumnKind.Bit: return (long)v != 0;
                 case ColumnKind.Decimal: return v is long ? (decimal)(long)v : (decimal)(double)v;
-                case ColumnKind.Float: return System.Convert.ToDouble(v, CultureInfo.InvariantCulture);
                 case ColumnKind.DateTime: return DateTime.Parse((string)v, CultureInfo.InvariantCulture);
-                default: return v is double ? ((double)v).ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(v, CultureInfo.InvariantCulture);
+                default: return System.Convert.ToString(v, CultureInfo.InvariantCulture);
             }
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for Microsoft SQL Server: rewrites the T-SQL that the DAL and the schema use into SQLite's dialect,
 // statement by statement: TOP n / TOP (expr) to LIMIT at the end of the same SELECT, GETDATE, DATEDIFF (counting
-// boundaries), ISNULL, CONVERT, @@IDENTITY, OUTPUT Inserted.col, dbo., parameter names in one case, and in
-// CREATE TABLE: IDENTITY keys, nvarchar(max), decimal/money kept from integer division, text compared without case.
+// boundaries), ISNULL, CONVERT(int, …), @@IDENTITY, OUTPUT Inserted.col, dbo., parameter names in one case, and in
+// CREATE TABLE: IDENTITY keys, nvarchar(max), decimal kept from integer division, text compared without case,
+// int and bit columns that refuse text.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -47,11 +48,11 @@ namespace SqlServerStandIn
 
         private static string TableDdl(string statement)
         {
-            statement = Regex.Replace(statement, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)(\s+NOT\s+NULL)?\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
-            statement = Regex.Replace(statement, @"\b(decimal|numeric|money)\b", "$1_real", RegexOptions.IgnoreCase);
-            return Regex.Replace(statement, @"\b(n?varchar|n?char|n?text)\b(\s*\(\s*(\d+|max)\s*\))?",
-                m => m.Groups[1].Value + (m.Groups[3].Value.ToLowerInvariant() == "max" ? "" : m.Groups[2].Value) + " COLLATE NOCASE",
-                RegexOptions.IgnoreCase);
+            statement = Regex.Replace(statement, @"\bint IDENTITY\(1,1\) PRIMARY KEY", "INTEGER PRIMARY KEY AUTOINCREMENT");
+            statement = Regex.Replace(statement, @"(\w+)\]? (int|bit)\b", "$0 CHECK (typeof([$1]) <> 'text')");
+            statement = Regex.Replace(statement, @"\bdecimal\b", "decimal_real");
+            return Regex.Replace(statement, @"\b(n?varchar)\((\d+|max)\)",
+                m => (m.Groups[2].Value == "max" ? m.Groups[1].Value : m.Value) + " COLLATE NOCASE");
         }
 
         private static List<Token> Tokenize(string sql)
@@ -73,21 +74,15 @@ namespace SqlServerStandIn
                     while (j < sql.Length && sql[j] != '\n') j++;
                     kind = Kind.Comment;
                 }
-                else if (c == '/' && j < sql.Length && sql[j] == '*')
-                {
-                    int end = sql.IndexOf("*/", j + 1, StringComparison.Ordinal);
-                    j = end < 0 ? sql.Length : end + 2;
-                    kind = Kind.Comment;
-                }
                 else if (c == '\'')
                 {
                     while (j < sql.Length && (sql[j] != '\'' || (j + 1 < sql.Length && sql[j + 1] == '\'' && ++j > 0))) j++;
                     j = Math.Min(j + 1, sql.Length);
                     kind = Kind.Text;
                 }
-                else if (c == '[' || c == '"')
+                else if (c == '[')
                 {
-                    int end = sql.IndexOf(c == '[' ? ']' : '"', j);
+                    int end = sql.IndexOf(']', j);
                     j = end < 0 ? sql.Length : end + 1;
                     kind = Kind.Quoted;
                 }
@@ -171,10 +166,6 @@ namespace SqlServerStandIn
                     sb.Append(k.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase) ? "last_insert_rowid()" : k.Text.ToLowerInvariant());
                     i++;
                 }
-                else if ((word == "n") && i + 1 < end && t[i + 1].Kind == Kind.Text)
-                {
-                    i++;
-                }
                 else if (word == "dbo" && Is(t, n, end, "."))
                 {
                     i = n + 1;
@@ -190,12 +181,6 @@ namespace SqlServerStandIn
                     sb.Append(k.Text);
                     i++;
                     int p = Next(t, i, end);
-                    if (Is(t, p, end, "distinct"))
-                    {
-                        sb.Append(' ').Append(t[p].Text);
-                        i = p + 1;
-                        p = Next(t, i, end);
-                    }
                     if (Is(t, p, end, "top"))
                     {
                         int q = Next(t, p + 1, end);
@@ -258,16 +243,12 @@ namespace SqlServerStandIn
                 case "isnull":
                     return "IFNULL(" + string.Join(", ", args) + ")";
                 case "convert":
-                    string type = args[0].ToLowerInvariant();
-                    return "CAST(" + args[1] + " AS " + (type.Contains("int") ? "INTEGER" : type.Contains("char") ? "TEXT" : "REAL") + ")";
+                    return "convert_int(" + args[1] + ")";
                 default:
-                    // DATEDIFF(unit, a, b): the number of unit boundaries crossed from a to b, as SQL Server counts them
-                    string unit = args[0].ToLowerInvariant();
-                    if (unit == "d" || unit == "dd" || unit == "day")
+                    // DATEDIFF(d or hour, a, b): the number of day or hour boundaries crossed from a to b, as SQL Server counts them
+                    if (args[0].ToLowerInvariant() == "d")
                         return "CAST(ROUND(julianday(date(" + args[2] + ")) - julianday(date(" + args[1] + "))) AS INTEGER)";
-                    string format = unit == "hour" || unit == "hh" ? "%Y-%m-%d %H:00:00" : "%Y-%m-%d %H:%M:00";
-                    int per = unit == "hour" || unit == "hh" ? 24 : 1440;
-                    return "CAST(ROUND((julianday(strftime('" + format + "', " + args[2] + ")) - julianday(strftime('" + format + "', " + args[1] + "))) * " + per + ") AS INTEGER)";
+                    return "CAST(ROUND((julianday(strftime('%Y-%m-%d %H:00:00', " + args[2] + ")) - julianday(strftime('%Y-%m-%d %H:00:00', " + args[1] + "))) * 24) AS INTEGER)";
             }
         }
     }

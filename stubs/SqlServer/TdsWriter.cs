@@ -61,7 +61,6 @@ namespace SqlServerStandIn
                     case ColumnKind.Int: Byte(0x26); Byte(4); break;
                     case ColumnKind.BigInt: Byte(0x26); Byte(8); break;
                     case ColumnKind.Bit: Byte(0x68); Byte(1); break;
-                    case ColumnKind.Float: Byte(0x6D); Byte(8); break;
                     case ColumnKind.DateTime: Byte(0x6F); Byte(8); break;
                     case ColumnKind.Decimal: Byte(0x6A); Byte(17); Byte(38); Byte(c.Scale); break;
                     default: Byte(0xE7); UShort(c.Max ? 0xFFFF : 8000); Bytes(Collation); break;
@@ -104,7 +103,6 @@ namespace SqlServerStandIn
                 case ColumnKind.Int: Byte(4); Int((int)v); break;
                 case ColumnKind.BigInt: Byte(8); Long((long)v); break;
                 case ColumnKind.Bit: Byte(1); Byte((bool)v ? 1 : 0); break;
-                case ColumnKind.Float: Byte(8); Bytes(BitConverter.GetBytes((double)v)); break;
                 case ColumnKind.DateTime:
                     DateTime d = (DateTime)v;
                     int days = (d.Date - BaseDate).Days;
@@ -161,30 +159,17 @@ namespace SqlServerStandIn
             byte type = Byte();
             switch (type)
             {
-                case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x6E:
+                case 0x26: case 0x68: case 0x6F:
                     {
                         Byte();
                         int len = Byte();
                         if (len == 0) return null;
                         byte[] b = Take(len);
                         if (type == 0x68) return b[0] != 0;
-                        if (type == 0x6D) return len == 4 ? BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0);
-                        if (type == 0x6F)
-                        {
-                            if (len == 4) return BaseDate.AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2));
-                            return BaseDate.AddDays(BitConverter.ToInt32(b, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(b, 4) * (double)TimeSpan.TicksPerSecond / 300));
-                        }
-                        if (type == 0x6E)
-                        {
-                            long money = len == 4 ? BitConverter.ToInt32(b, 0) : ((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4);
-                            return money / 10000m;
-                        }
-                        if (len == 1) return (long)b[0];
-                        if (len == 2) return (long)BitConverter.ToInt16(b, 0);
-                        if (len == 4) return (long)BitConverter.ToInt32(b, 0);
-                        return BitConverter.ToInt64(b, 0);
+                        if (type == 0x6F) return BaseDate.AddDays(BitConverter.ToInt32(b, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(b, 4) * (double)TimeSpan.TicksPerSecond / 300));
+                        return (long)BitConverter.ToInt32(b, 0);
                     }
-                case 0x6A: case 0x6C:
+                case 0x6C:
                     {
                         Byte();
                         Byte();
@@ -198,7 +183,7 @@ namespace SqlServerStandIn
                         decimal value = (decimal)new BigInteger(unsigned) / (decimal)Math.Pow(10, scale);
                         return sign == 0 ? -value : value;
                     }
-                case 0xA7: case 0xAF: case 0xE7: case 0xEF:
+                case 0xA7: case 0xE7:
                     {
                         int max = UShort();
                         Take(5);
@@ -218,16 +203,7 @@ namespace SqlServerStandIn
                             if (len == 0xFFFF) return null;
                             b = Take(len);
                         }
-                        return type >= 0xE7 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
-                    }
-                case 0x23: case 0x63:
-                    {
-                        Int();
-                        Take(5);
-                        int len = Int();
-                        if (len == -1) return null;
-                        byte[] b = Take(len);
-                        return type == 0x63 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
+                        return type == 0xE7 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
                     }
                 default:
                     throw new NotSupportedException("Unsupported parameter type 0x" + type.ToString("X2"));
