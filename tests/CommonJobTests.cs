@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using QuasaLia.WAModel.Common;
@@ -125,16 +126,18 @@ namespace QuasaLia.TELLALOR.Tests
         {
             Management.Subscribe subscribeDAL = new Management.Subscribe();
             WAModel.Users.User owner = Data.NewUser("j07");
-            WAModel.Projects.Project soon = Data.NewProject(owner.UserID, "J07 soon", dueDays: 1);
-            WAModel.Projects.Project later = Data.NewProject(owner.UserID, "J07 later", dueDays: 10);
             string email = Data.Unique("j07") + "@test.example";
-            subscribeDAL.Add(new WAModel.Management.Subscribe { ProjectID = soon.ProjectID, Email = email, CreatedTime = Data.Now });
-            subscribeDAL.Add(new WAModel.Management.Subscribe { ProjectID = later.ProjectID, Email = email, CreatedTime = Data.Now });
+            List<int> ids = new List<int>();
+            foreach (double hours in new[] { -1, 47.5, 49.5 })
+            {
+                ids.Add(Data.NewProject(owner.UserID, "J07 " + hours, dueDays: hours / 24).ProjectID);
+                subscribeDAL.Add(new WAModel.Management.Subscribe { ProjectID = ids.Last(), Email = email, CreatedTime = Data.Now });
+            }
 
             DataRow due = subscribeDAL.GetNoticeSubscribeList().Rows.Cast<DataRow>().Single(r => r["email"].ToString() == email);
-            Assert.Equal("J07 soon", due["ProjectName"]);
+            Assert.Equal("J07 47.5", due["ProjectName"]);
 
-            subscribeDAL.UpdateSendStatus(soon.ProjectID, email);
+            subscribeDAL.UpdateSendStatus(ids[1], email);
             Assert.DoesNotContain(email, Data.Column(subscribeDAL.GetNoticeSubscribeList(), "email"));
         }
 

@@ -43,7 +43,7 @@ namespace QuasaLia.TELLALOR.Tests
 
         public static string Unique(string tag)
         {
-            return tag + "_" + Interlocked.Increment(ref counter) + "_" + Now.Ticks % 100000;
+            return tag + "_" + Interlocked.Increment(ref counter);
         }
 
         public static WAModel.Users.User NewUser(string tag, decimal balance = 0m)

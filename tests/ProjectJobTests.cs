@@ -130,8 +130,11 @@ namespace QuasaLia.TELLALOR.Tests
             Data.Back(hot.ProjectID, backer.UserID, 70m, "CANCELED");
             Data.Back(old.ProjectID, backer.UserID, 29m, "LOCKED");
 
-            List<ProjectShowModel> all = projectDAL.GetProjectShowModelList("project.ProjectName like 'J14%'", 1, 10);
+            string where = "project.ProjectName like 'J14%'";
+            List<ProjectShowModel> all = projectDAL.GetProjectShowModelList(where, 1, 10);
             Assert.Equal(new[] { "J14 running", "J14 old", "J14 hot" }, all.Select(p => p.ProjectName));
+            Assert.Equal(new[] { "J14 old" }, projectDAL.GetProjectShowModelList(where, 2, 2).Select(p => p.ProjectName));
+            Assert.Empty(projectDAL.GetProjectShowModelList(where, 4, 9));
             ProjectShowModel shown = all[2];
             Assert.Equal(150m, shown.TotalBack);
             Assert.Equal(1, shown.TotalBackCount);

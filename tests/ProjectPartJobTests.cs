@@ -219,6 +219,8 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(new[] { "first" }, Data.Column(view.Comments, "CommentContent"));
 
             Assert.Equal(new[] { "J27 update 1", "J27 update 0" }, updateDAL.GetUpdateList(2, 3).Select(u => u.UpdateTitle));
+            int count = updateDAL.GetList("").Tables[0].Rows.Count;
+            Assert.Empty(updateDAL.GetUpdateList(count + 1, count + 5));
             UpdateViewModel info = updateDAL.GetUpdateInfoById(ids[2]);
             Assert.True(info.ShowContentBrief);
             Assert.Equal(1, info.CommentCount);

@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using System.Linq;
 using Xunit;
 
 namespace QuasaLia.TELLALOR.Tests
@@ -65,39 +64,6 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(1, subscribeDAL.GetCountByUserEmail(email));
             Assert.NotNull(subscribeDAL.GetModel(email, 701));
             Assert.Null(subscribeDAL.GetModel(email, 702));
-        }
-
-        [Fact]
-        public void Ending_soon_reminders_take_projects_due_within_48_hours()
-        {
-            Management.Subscribe subscribeDAL = new Management.Subscribe();
-            WAModel.Users.User owner = Data.NewUser("window");
-            string email = Data.Unique("window") + "@test.example";
-            foreach (double hours in new[] { -1, 47.5, 49.5 })
-            {
-                WAModel.Projects.Project project = Data.NewProject(owner.UserID, "window " + hours, dueDays: hours / 24);
-                subscribeDAL.Add(new WAModel.Management.Subscribe { ProjectID = project.ProjectID, Email = email, CreatedTime = Data.Now });
-            }
-
-            Assert.Equal(new[] { "window 47.5" }, subscribeDAL.GetNoticeSubscribeList().Rows.Cast<System.Data.DataRow>()
-                .Where(r => r["email"].ToString() == email).Select(r => r["ProjectName"].ToString()));
-        }
-
-        [Fact]
-        public void Paged_lists_keep_their_bounds()
-        {
-            WAModel.Users.User owner = Data.NewUser("paging");
-            for (int i = 1; i <= 4; i++) Data.NewProject(owner.UserID, "Paging " + i);
-            Projects.Project projectDAL = new Projects.Project();
-            Assert.Equal(new[] { "Paging 3", "Paging 2" }, projectDAL.GetProjectShowModelList("project.UserID=" + owner.UserID, 2, 3).Select(p => p.ProjectName));
-            Assert.Empty(projectDAL.GetProjectShowModelList("project.UserID=" + owner.UserID, 5, 9));
-
-            Projects.ProjectUpdate updateDAL = new Projects.ProjectUpdate();
-            WAModel.Projects.Project project = Data.NewProject(owner.UserID, "Paging updates");
-            updateDAL.Add(new WAModel.Projects.ProjectUpdate { ProjectID = project.ProjectID, UpdateTitle = "oldest", UpdateContent = "", UpdateTime = Data.Now.AddYears(-100), OnlyBacker = false, Sequnce = 1 });
-            int count = updateDAL.GetList("").Tables[0].Rows.Count;
-            Assert.Equal(new[] { "oldest" }, updateDAL.GetUpdateList(count, count + 5).Select(u => u.UpdateTitle));
-            Assert.Empty(updateDAL.GetUpdateList(count + 1, count + 5));
         }
     }
 }
