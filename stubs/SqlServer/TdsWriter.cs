@@ -124,7 +124,6 @@ namespace SqlServerStandIn
 
     internal sealed class TdsReader
     {
-        private static readonly DateTime BaseDate = TdsWriter.BaseDate;
         private readonly byte[] data;
         private int pos;
 
@@ -166,7 +165,7 @@ namespace SqlServerStandIn
                         if (len == 0) return null;
                         byte[] b = Take(len);
                         if (type == 0x68) return b[0] != 0;
-                        if (type == 0x6F) return BaseDate.AddDays(BitConverter.ToInt32(b, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(b, 4) * (double)TimeSpan.TicksPerSecond / 300));
+                        if (type == 0x6F) return TdsWriter.BaseDate.AddDays(BitConverter.ToInt32(b, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(b, 4) * (double)TimeSpan.TicksPerSecond / 300));
                         return (long)BitConverter.ToInt32(b, 0);
                     }
                 case 0x6C:
