@@ -30,6 +30,13 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal("Hangzhou", counts.Rows[0]["CityName"]);
             Assert.Equal(3, Convert.ToInt32(counts.Rows[0]["PCount"]));
             Assert.Equal(1, Convert.ToInt32(counts.Rows[1]["PCount"]));
+
+            cityDAL.Update(new WAModel.Common.City { CityCode = "9102", CountryCode = "86", CityName = "Ningbo City" });
+            Assert.Equal("Ningbo City", cityDAL.GetModel(9102).CityName);
+            Assert.Equal("Hangzhou", cityDAL.GetModel(9101).CityName);
+            cityDAL.Delete(9102);
+            Assert.Null(cityDAL.GetModel(9102));
+            Assert.NotNull(cityDAL.GetModel(9101));
         }
 
         [Fact]
@@ -116,6 +123,12 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.NotNull(subscribeDAL.GetModel(email, 604));
             Assert.Equal(new[] { "603", "604" }, Data.Column(subscribeDAL.GetList("Email='" + email + "'").Tables[0], "ProjectID").OrderBy(p => p));
             Assert.Equal(new[] { "604" }, Data.Column(subscribeDAL.GetList(1, "Email='" + email + "'", "ProjectID desc").Tables[0], "ProjectID"));
+            subscribeDAL.Update(new WAModel.Management.Subscribe { ProjectID = 603, Email = email, CreatedTime = Data.Now.AddDays(1) });
+            Assert.Equal(Data.Now.AddDays(1), subscribeDAL.GetModel(email, 603).CreatedTime);
+            Assert.NotEqual(Data.Now.AddDays(1), subscribeDAL.GetModel(email, 604).CreatedTime);
+            subscribeDAL.Delete(email, 603);
+            Assert.Null(subscribeDAL.GetModel(email, 603));
+            Assert.Equal(1, subscribeDAL.GetCountByUserEmail(email));
 
             subscribeDAL.DeleteByEmail(email);
             Assert.Equal(0, subscribeDAL.GetCountByUserEmail(email));
@@ -162,7 +175,18 @@ namespace QuasaLia.TELLALOR.Tests
             orderDAL.Update(order);
             Assert.Equal(WAModel.Payment.OrderStatus.SUCCESS, orderDAL.GetModel(orderNo).Status);
             Assert.Equal("SUCCESS", Data.Scalar("select Status from T_Order where OrderNo=@OrderNo", "@OrderNo", orderNo));
-            Assert.Equal(Data.Now.AddMinutes(5), Data.Scalar("select SuccessDate from T_Order where OrderNo=@OrderNo", "@OrderNo", orderNo));
+            Assert.Equal((Data.Now, Data.Now.AddMinutes(5)), (orderDAL.GetModel(orderNo).CreateDate, orderDAL.GetModel(orderNo).SuccessDate));
+
+            string connectionString = DBHelper.connectionString;
+            try
+            {
+                DBHelper.connectionString = connectionString + ";Max Pool Size=1;Connect Timeout=3";
+                for (int i = 0; i < 3; i++) Assert.Equal(orderNo, orderDAL.GetModel(orderNo).OrderNo);
+            }
+            finally
+            {
+                DBHelper.connectionString = connectionString;
+            }
         }
 
         [Fact]

@@ -235,6 +235,7 @@ namespace QuasaLia.TELLALOR.Tests
             Data.Back(project.ProjectID, backer.UserID, 10m, "PAID", postcard);
             Data.Back(project.ProjectID, backer.UserID, 50m, "LOCKED", shirt);
             Data.Back(project.ProjectID, backer.UserID, 10m, BackStatus.PAYED.ToString(), postcard);
+            Data.Back(-project.ProjectID, backer.UserID, 50m, "PAID", shirt);
             new Projects.ProjectSurveyReport().Add(new WAModel.Projects.ProjectSurveyReport { ProjectID = project.ProjectID, RewardID = postcard, ReportContent = "Your address?", Amount = 10m });
 
             DataTable amounts = projectDAL.GetAmountReport(project.ProjectID);
@@ -247,6 +248,7 @@ namespace QuasaLia.TELLALOR.Tests
             DataTable rewards = projectDAL.GetRewardDistributeReport(project.ProjectID);
             Assert.Equal(new[] { "Postcard:2:20", "T-shirt:1:50" }, rewards.Rows.Cast<DataRow>()
                 .Select(r => r["Description"] + ":" + r["Pledges"] + ":" + Convert.ToDecimal(r["Total"])).OrderBy(s => s));
+            Assert.Equal(100m, Math.Round(rewards.Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r["AmountPercentage"])), 2));
 
             DataRow mail = projectDAL.GetReportEmailList(project.ProjectID).Rows.Cast<DataRow>().Single();
             Assert.Equal(backer.Email, mail["backEmail"]);

@@ -42,6 +42,14 @@ namespace QuasaLia.TELLALOR.Tests
             DataRow last = faqDAL.GetList(1, "ProjectID=2001", "Sequnce desc").Tables[0].Rows[0];
             Assert.Equal("Where?", last["QuestionTitle"]);
             Assert.IsType<DateTime>(last["LastUpdate"]);
+            WAModel.Projects.ProjectFAQ faq = faqDAL.GetModel(2, 2001);
+            Assert.Equal("Here", faq.Answer);
+            faq.Answer = "There";
+            faqDAL.Update(faq);
+            Assert.Equal(("May", "There"), (faqDAL.GetModel(1, 2001).Answer, faqDAL.GetModel(2, 2001).Answer));
+            Data.Sql("insert into T_ProjectFAQ(ProjectID,Sequnce,QuestionTitle,Answer,LastUpdate) values (2001,3,'Who?','Us',null)");
+            Assert.Equal("Us", faqDAL.GetModel(3, 2001).Answer);
+            faqDAL.Delete(3, 2001);
 
             faqDAL.Delete(1, 2001);
             Assert.Equal(new[] { "Where?" }, Data.Column(faqDAL.GetList("ProjectID=2001").Tables[0], "QuestionTitle"));
@@ -61,6 +69,10 @@ namespace QuasaLia.TELLALOR.Tests
             DataRow subscriber = noticeDAL.GetSubscribeUsers(2102).Rows.Cast<DataRow>().Single();
             Assert.Equal(user.Email, subscriber["Email"]);
             Assert.Equal(user.NickName, subscriber["NickName"]);
+            noticeDAL.Update(new WAModel.Projects.ProjectNoticeSubscribe { ProjectID = 2103, UserID = user.UserID, CreatedTime = Data.Now.AddDays(-1) });
+            Assert.Equal(Data.Now.AddDays(-1), noticeDAL.GetModel(2103, user.UserID).CreatedTime);
+            Assert.NotEqual(Data.Now.AddDays(-1), noticeDAL.GetModel(2102, user.UserID).CreatedTime);
+            Assert.Null(noticeDAL.GetModel(2101, user.UserID));
 
             noticeDAL.Delete(2102, user.UserID);
             Assert.Equal(new[] { "2103" }, Data.Column(noticeDAL.GetList(5, where, "ProjectID").Tables[0], "ProjectID"));
@@ -250,7 +262,7 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(new[] { "Thank you" }, Data.Column(commentDAL.GetList(1, where, "CreatedTime desc").Tables[0], "CommentContent"));
             int total;
             Assert.Equal(2, commentDAL.GetTableList(where, out total).Rows.Count);
-            Assert.Equal(Convert.ToInt32(Data.Scalar("select count(*) from T_UpdateComments")), total);
+            Assert.Equal(2, total);
             int count;
             Assert.Equal(new[] { "Thank you" }, Data.Column(commentDAL.GetTableList(1, where, out count), "CommentContent"));
             Assert.Equal(2, count);

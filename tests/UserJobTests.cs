@@ -52,6 +52,9 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(user.NickName, views[0].ActNickName);
             Assert.Equal(1, activeDAL.GetUserActive(1, user.UserID).Tables[0].Rows.Count);
             Assert.Equal(new[] { "J29 project", "J29 project" }, Data.Column(activeDAL.GetUserActiveDetail(5, user.UserID).Tables[0], "ProjectName"));
+            Assert.Empty(activeDAL.GetViewModelListByUserId(10, null));
+            Assert.Empty(activeDAL.GetUserActive(1, null).Tables[0].Rows);
+            Assert.Empty(activeDAL.GetUserActiveDetail(5, null).Tables[0].Rows);
             Assert.Equal(1, activeDAL.GetTopList(1, where).Tables[0].Rows.Count);
             Assert.Equal(new[] { user.NickName, user.NickName }, Data.Column(activeDAL.GetTopDetailList(5, where).Tables[0], "NickName"));
 
@@ -86,7 +89,9 @@ namespace QuasaLia.TELLALOR.Tests
             Assert.Equal(owner.UserID, Convert.ToInt32(thread["ToUser"]));
             Assert.Equal(new[] { owner.NickName, backer.NickName }, Data.Column(messageDAL.GetFrontMyMessage(backer.UserID, project.ProjectID), "FromUserName"));
             Assert.Equal(owner.UserID, messageDAL.GetMyTargetUserForFrontToFront(backer.UserID, project.ProjectID));
+            Assert.Equal(0, messageDAL.GetMyTargetUserForFrontToFront(Data.NewUser("j30c").UserID, project.ProjectID));
             Assert.Equal(1, messageDAL.GetUnreadMessageCount(owner.UserID));
+            Assert.Equal(0, messageDAL.GetUnreadMessageCount(backer.UserID));
 
             messageDAL.Delete(question);
             Assert.False(messageDAL.Exists(question));
@@ -97,6 +102,7 @@ namespace QuasaLia.TELLALOR.Tests
         {
             WAModel.Users.User user = Data.NewUser("j31");
             WAModel.Projects.Project project = Data.NewProject(user.UserID, "J31 project");
+            WAModel.Projects.Project second = Data.NewProject(user.UserID, "J31 second");
             string login = Data.Unique("j31admin");
             Data.Sql("insert into T_Administrators(LoginName) values (@n)", "@n", login);
             int admin = Convert.ToInt32(Data.Scalar("select ID from T_Administrators where LoginName=@n", "@n", login));
@@ -108,18 +114,22 @@ namespace QuasaLia.TELLALOR.Tests
             int projectReply = Message(admin, user.UserID, "BackToFront", project.ProjectID, 0, "UNREAD", 1);
             Message(user.UserID, admin, "FrontToBack", 0, proposal, "UNREAD", 2);
             int proposalReply = Message(admin, user.UserID, "BackToFront", 0, proposal, "UNREAD", 3);
+            Message(user.UserID, admin, "FrontToBack", second.ProjectID, 0, "READ", -1);
 
             DataRow front = messageDAL.GetFrontProposalMessageList(user.UserID).Rows.Cast<DataRow>().Single(r => Convert.ToInt32(r["ProposalId"]) == proposal);
             Assert.Equal(2, Convert.ToInt32(front["MsgCount"]));
-            Assert.Equal(project.ProjectID, Convert.ToInt32(messageDAL.GetFrontProjectMessageList(user.UserID).Rows[0]["ProjectID"]));
+            Assert.Equal(new[] { project.ProjectID.ToString(), project.ProjectID.ToString(), second.ProjectID.ToString() }, Data.Column(messageDAL.GetFrontProjectMessageList(user.UserID), "ProjectID"));
             Assert.Equal(new[] { login, user.NickName }, Data.Column(messageDAL.GetFrontProposalMessage(user.UserID, proposal), "FromUserName"));
             Assert.Equal(new[] { login, user.NickName }, Data.Column(messageDAL.GetFrontProjectMessage(user.UserID, project.ProjectID), "FromUserName"));
-            Assert.Equal(2, messageDAL.GetBackProposalMessage(admin, proposal, user.UserID).Rows.Count);
+            DataTable backProposal = messageDAL.GetBackProposalMessage(admin, proposal, user.UserID);
+            Assert.Equal(new[] { login, user.NickName }, Data.Column(backProposal, "FromUserName"));
+            Assert.Equal(new[] { user.NickName, login }, Data.Column(backProposal, "ToUserName"));
             Assert.Equal(2, messageDAL.GetBackProjectMessage(admin, project.ProjectID, user.UserID).Rows.Count);
             Assert.Equal(projectReply, messageDAL.GetLastFrontUserProjectMessage(project.ProjectID, user.UserID).MessageID);
             Assert.Equal(proposalReply, messageDAL.GetLastFrontUserProposalMessage(user.UserID, proposal).MessageID);
             Assert.Equal(2, Data.Column(messageDAL.GetBackProposalMessageList(user.UserID), "ProposalId").Count(p => p == proposal.ToString()));
-            Assert.Equal(new[] { project.ProjectID.ToString(), project.ProjectID.ToString() }, Data.Column(messageDAL.GetBackProjectMessageList(admin), "ProjectID"));
+            Assert.Equal(new[] { project.ProjectID.ToString(), project.ProjectID.ToString(), second.ProjectID.ToString() }, Data.Column(messageDAL.GetBackProjectMessageList(admin), "ProjectID"));
+            Assert.Equal(2, messageDAL.GetUnreadMessageCount(user.UserID));
         }
 
         [Fact]
@@ -197,8 +207,12 @@ namespace QuasaLia.TELLALOR.Tests
 
             urlDAL.Update(new WAModel.Users.UserWebURL { UrlId = ids[0], UserID = user.UserID, Name = "Site", URL = "http://site.example" });
             Assert.Equal(new[] { "Site", "Weibo" }, Data.Column(urlDAL.GetList(where).Tables[0], "Name"));
+            WAModel.Users.UserWebURL link = urlDAL.GetModel(ids[0]);
+            Assert.Equal("http://site.example", link.URL);
+            link.Name = "Home";
+            urlDAL.Update(link);
             urlDAL.Delete(ids[1]);
-            Assert.Equal(new[] { "http://site.example" }, Data.Column(urlDAL.GetList(5, where, "Name").Tables[0], "URL"));
+            Assert.Equal(new[] { "Home" }, Data.Column(urlDAL.GetList(5, where, "Name").Tables[0], "Name"));
         }
     }
 }

@@ -47,7 +47,7 @@ namespace QuasaLia.TELLALOR.Common
 			strSql.Append("CityCode=@CityCode,");
 			strSql.Append("CountryCode=@CountryCode,");
 			strSql.Append("CityName=@CityName");
-			strSql.Append(" where ");
+			strSql.Append(" where CityCode=@CityCode");
 			SqlParameter[] parameters = {
 					new SqlParameter("@CityCode", SqlDbType.Int,4),
 					new SqlParameter("@CountryCode", SqlDbType.Int,4),
@@ -62,14 +62,15 @@ namespace QuasaLia.TELLALOR.Common
 		/// <summary>
 		/// 删除一条数据
 		/// </summary>
-		public void Delete()
+		public void Delete(int CityCode)
 		{
 			
 			StringBuilder strSql=new StringBuilder();
 			strSql.Append("delete from City ");
-			strSql.Append(" where ");
+			strSql.Append(" where CityCode=@CityCode");
 			SqlParameter[] parameters = {
-			};
+					new SqlParameter("@CityCode", SqlDbType.Int,4)			};
+			parameters[0].Value = CityCode;
 
 			DBHelper.ExecuteSql(strSql.ToString(),parameters);
 		}
@@ -78,14 +79,15 @@ namespace QuasaLia.TELLALOR.Common
 		/// <summary>
 		/// 得到一个对象实体
 		/// </summary>
-		public QuasaLia.WAModel.Common.City GetModel()
+		public QuasaLia.WAModel.Common.City GetModel(int CityCode)
 		{
 			
 			StringBuilder strSql=new StringBuilder();
 			strSql.Append("select  top 1 CityCode,CountryCode,CityName from City ");
-			strSql.Append(" where ");
+			strSql.Append(" where CityCode=@CityCode");
 			SqlParameter[] parameters = {
-			};
+					new SqlParameter("@CityCode", SqlDbType.Int,4)			};
+			parameters[0].Value = CityCode;
 
 			QuasaLia.WAModel.Common.City model=new QuasaLia.WAModel.Common.City();
 			DataSet ds=DBHelper.Query(strSql.ToString(),parameters);

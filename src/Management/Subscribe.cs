@@ -148,7 +148,7 @@ namespace QuasaLia.TELLALOR.Management
             strSql.Append("ProjectID=@ProjectID,");
             strSql.Append("Email=@Email,");
             strSql.Append("CreatedTime=@CreatedTime");
-            strSql.Append(" where ");
+            strSql.Append(" where Email=@Email and ProjectID=@ProjectID");
             SqlParameter[] parameters = {
                     new SqlParameter("@ProjectID", SqlDbType.Int, 4),
                     new SqlParameter("@Email", SqlDbType.NVarChar, 100),
@@ -164,13 +164,13 @@ namespace QuasaLia.TELLALOR.Management
         /// <summary>
         /// 删除一条数据
         /// </summary>
-        public void Delete()
+        public void Delete(string email, int projectId)
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("delete from T_Subscribe ");
-            strSql.Append(" where ");
+            strSql.Append(" where Email=@Email and ProjectID=@ProjectID");
             SqlParameter[] parameters = {
-            };
+					new SqlParameter("@Email", email),new SqlParameter("@ProjectID",projectId)			};
 
             DBHelper.ExecuteSql(strSql.ToString(), parameters);
         }

@@ -75,7 +75,7 @@ namespace QuasaLia.TELLALOR.Payment
             SqlParameter[] parameters = new SqlParameter[1];
             parameters[0] = new SqlParameter("@OrderNo", SqlDbType.VarChar, 20);
             parameters[0].Value = orderNo;
-            SqlDataReader reader = DBHelper.ExecuteReader(sql, parameters);
+            using SqlDataReader reader = DBHelper.ExecuteReader(sql, parameters);
 
             QuasaLia.WAModel.Payment.Order model = null;
 
@@ -87,9 +87,9 @@ namespace QuasaLia.TELLALOR.Payment
                 model.Status = (OrderStatus)Enum.Parse(typeof(OrderStatus), reader["Status"].ToString());
                 model.UserID = global::WACommon.ObjectConverter.ToInt32(reader["UserID"]);
                 model.CreateDate = global::WACommon.ObjectConverter.ToDateTime(reader["CreateDate"]);
-                if (reader["CreateDate"].ToString() != "")
+                if (reader["SuccessDate"].ToString() != "")
                 {
-                    model.CreateDate = DateTime.Parse(reader["CreateDate"].ToString());
+                    model.SuccessDate = DateTime.Parse(reader["SuccessDate"].ToString());
                 }
             }
             return model;

@@ -54,7 +54,7 @@ namespace QuasaLia.TELLALOR.Projects
         public int GetSupportedCountByUser(int userId)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select count(backid) from t_projectback where status<>'"
+            strSql.Append("select count(distinct projectid) from t_projectback where status<>'"
                 + BackStatus.CANCELED + "' and status<>'" + BackStatus.OVERDUE
                 + "' and userId=@userId");
 
@@ -826,7 +826,7 @@ namespace QuasaLia.TELLALOR.Projects
 			strSql.Append("	select count(pb.BackId) as Pledges,Pr.Amount as TierAmount,sum(pr.Amount) as Total,");
 			strSql.Append("	pr.Description,(select sum(pr1.Amount) from T_ProjectBack pb1");
 			strSql.Append("	left outer join T_ProjectReward pr1");
-			strSql.Append("	on pb1.RewardId = pr1.RewardId) as TotalAmount from T_ProjectBack pb left outer join T_ProjectReward pr");
+			strSql.Append("	on pb1.RewardId = pr1.RewardId where (pb1.ProjectId = @ProjectId and pb1.Status='PAID') or (pb1.ProjectId = @ProjectId and pb1.Status='LOCKED')) as TotalAmount from T_ProjectBack pb left outer join T_ProjectReward pr");
 			strSql.Append("	on pb.RewardId = pr.RewardId");
 			strSql.Append("	where (pb.ProjectId = @ProjectId and pb.Status='PAID') or (pb.ProjectId = @ProjectId and pb.Status='LOCKED')");
 			strSql.Append("	group by pb.RewardId,pr.Amount,pr.Description");
@@ -948,7 +948,7 @@ namespace QuasaLia.TELLALOR.Projects
             object obj = DBHelper.GetSingle(strSql.ToString(), parameters);
             if (obj == null)
             {
-                return 1;
+                return 0;
             }
             return Convert.ToInt32(obj);
         }

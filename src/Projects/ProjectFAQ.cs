@@ -60,7 +60,7 @@ namespace QuasaLia.TELLALOR.Projects
 			strSql.Append("Sequnce=@Sequnce,");
 			strSql.Append("QuestionTitle=@QuestionTitle,");
 			strSql.Append("Answer=@Answer");
-			strSql.Append(" where ");
+			strSql.Append(" where Sequnce=@Sequnce and ProjectID=@ProjectID");
 			SqlParameter[] parameters = {
 					new SqlParameter("@ProjectID", SqlDbType.Int,4),
 					new SqlParameter("@Sequnce", SqlDbType.Int,4),
@@ -74,14 +74,14 @@ namespace QuasaLia.TELLALOR.Projects
 			DBHelper.ExecuteSql(strSql.ToString(),parameters);
 		}
 
-		public QuasaLia.WAModel.Projects.ProjectFAQ GetModel()
+		public QuasaLia.WAModel.Projects.ProjectFAQ GetModel(int seq, int projectId)
 		{
 			
 			StringBuilder strSql=new StringBuilder();
-			strSql.Append("select  top 1 ProjectID,Sequnce,QuestionTitle,Answer from T_ProjectFAQ ");
-			strSql.Append(" where ");
+			strSql.Append("select  top 1 ProjectID,Sequnce,QuestionTitle,Answer,LastUpdate from T_ProjectFAQ ");
+			strSql.Append(" where Sequnce=@Sequnce and ProjectID=@ProjectID");
 			SqlParameter[] parameters = {
-			};
+					new SqlParameter("@Sequnce", seq), new SqlParameter("@ProjectID", projectId)			};
 
 			QuasaLia.WAModel.Projects.ProjectFAQ model=new QuasaLia.WAModel.Projects.ProjectFAQ();
 			DataSet ds=DBHelper.Query(strSql.ToString(),parameters);
@@ -97,7 +97,10 @@ namespace QuasaLia.TELLALOR.Projects
 				}
 				model.QuestionTitle=ds.Tables[0].Rows[0]["QuestionTitle"].ToString();
 				model.Answer=ds.Tables[0].Rows[0]["Answer"].ToString();
-				model.LastUpdate=DateTime.Parse(ds.Tables[0].Rows[0]["LastUpdate"].ToString());
+				if(ds.Tables[0].Rows[0]["LastUpdate"].ToString()!="")
+				{
+					model.LastUpdate=DateTime.Parse(ds.Tables[0].Rows[0]["LastUpdate"].ToString());
+				}
 				return model;
 			}
 			else

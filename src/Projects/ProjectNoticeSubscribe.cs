@@ -48,7 +48,7 @@ namespace QuasaLia.TELLALOR.Projects
             strSql.Append("ProjectID=@ProjectID,");
             strSql.Append("UserID=@UserID,");
             strSql.Append("CreatedTime=@CreatedTime");
-            strSql.Append(" where ");
+            strSql.Append(" where UserID=@UserID and ProjectID=@ProjectID");
             SqlParameter[] parameters = {
 					new SqlParameter("@ProjectID",SqlDbType.Int,4),
 					new SqlParameter("@UserID",SqlDbType.Int,4),
@@ -78,14 +78,15 @@ namespace QuasaLia.TELLALOR.Projects
         /// <summary>
         /// 得到一个对象实体
         /// </summary>
-        public QuasaLia.WAModel.Projects.ProjectNoticeSubscribe GetModel()
+        public QuasaLia.WAModel.Projects.ProjectNoticeSubscribe GetModel(int projectId,int userId)
         {
 
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select  top 1 ProjectID,UserID,CreatedTime from T_ProjectNoticeSubscribe ");
-            strSql.Append(" where ");
-            SqlParameter[] parameters = {
-					};
+            strSql.Append(" where UserID=@UserID and ProjectID=@ProjectID");
+            SqlParameter[] parameters = { 
+                                            new SqlParameter("@UserID",userId), 
+                                            new SqlParameter("@ProjectID", projectId) };
 
             QuasaLia.WAModel.Projects.ProjectNoticeSubscribe model = new QuasaLia.WAModel.Projects.ProjectNoticeSubscribe();
             DataSet ds = DBHelper.Query(strSql.ToString(), parameters);

@@ -72,7 +72,7 @@ namespace QuasaLia.TELLALOR.Projects
 			object obj = DBHelper.GetSingle(strSql.ToString(),parameters);
 			if (obj == null)
 			{
-				return 1;
+				return 0;
 			}
 			else
 			{

@@ -73,7 +73,7 @@ namespace QuasaLia.TELLALOR.Projects
             object obj = DBHelper.GetSingle(strSql.ToString(), parameters);
             if (obj == null)
             {
-                return 1;
+                return 0;
             }
             else
             {
@@ -316,6 +316,10 @@ namespace QuasaLia.TELLALOR.Projects
         public UpdateViewModel GetUpdateView(int updateId)
         {
             WAModel.Projects.ProjectUpdate update = this.GetModel(updateId);
+            if (update == null)
+            {
+                return null;
+            }
             WAModel.Projects.Project project = projectDAL.GetModel(update.ProjectID.Value);
 
             UpdateViewModel updateViewModel = new UpdateViewModel();
@@ -407,7 +411,8 @@ namespace QuasaLia.TELLALOR.Projects
         /// <returns></returns>
         public UpdateViewModel GetUpdateInfoById(int updateId)
         {
-            UpdateViewModel updateViewModel = SetUpdateView(this.GetModel(updateId));
+            WAModel.Projects.ProjectUpdate update = this.GetModel(updateId);
+            UpdateViewModel updateViewModel = update == null ? null : SetUpdateView(update);
             return updateViewModel;
         }
         /// <summary>

@@ -40,7 +40,11 @@ namespace QuasaLia.TELLALOR.Projects
 
         public DataTable GetTableList(string strWhere, out int count)
         {
-            string countsql = "select count(CommentId) from T_UpdateComments";
+            string countsql = "select count(CommentId) from T_UpdateComments c";
+            if (!string.IsNullOrEmpty(strWhere))
+            {
+                countsql = countsql + " where " + strWhere;
+            }
             count =Convert.ToInt32(DBHelper.GetSingle(countsql));
 
             string strSql = "select c.*,u.Photo,u.HomepageAddress  from t_UpdateComments c left outer join T_User u on c.UserId = u.UserId";
@@ -175,7 +179,7 @@ namespace QuasaLia.TELLALOR.Projects
             object obj = DBHelper.GetSingle(strSql.ToString(), parameters);
             if (obj == null)
             {
-                return 1;
+                return 0;
             }
             return Convert.ToInt32(obj);
         }

@@ -213,7 +213,7 @@ namespace QuasaLia.TELLALOR.Users
             object obj = DBHelper.GetSingle(strSql.ToString(), parameters);
             if (obj == null)
             {
-                return 1;
+                return 0;
             }
             else
             {
@@ -235,7 +235,7 @@ namespace QuasaLia.TELLALOR.Users
 
             SqlParameter[] parameters = {
 					new SqlParameter("top",top),
-					new SqlParameter("userId",userId)
+					new SqlParameter("userId",(object)userId ?? DBNull.Value)
                                         };
 
             DataSet ds = DBHelper.Query(strSql.ToString(), parameters);
@@ -353,7 +353,7 @@ namespace QuasaLia.TELLALOR.Users
 
             SqlParameter[] parameters = {
 					new SqlParameter("top",top),
-					new SqlParameter("userId",userId)};
+					new SqlParameter("userId",(object)userId ?? DBNull.Value)};
 
             return DBHelper.Query(strSql.ToString(), parameters);
         }
@@ -364,7 +364,7 @@ namespace QuasaLia.TELLALOR.Users
 
             SqlParameter[] parameters = {
 					new SqlParameter("top",top),
-					new SqlParameter("userId",userId)};
+					new SqlParameter("userId",(object)userId ?? DBNull.Value)};
 
             return DBHelper.Query(strSql.ToString(), parameters);
         }

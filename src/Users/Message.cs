@@ -76,7 +76,7 @@ namespace QuasaLia.TELLALOR.Users
             object obj = DBHelper.GetSingle(strSql.ToString(), parameters);
             if (obj == null)
             {
-                return 1;
+                return 0;
             }
             else
             {
@@ -271,7 +271,7 @@ namespace QuasaLia.TELLALOR.Users
         public DataTable GetFrontProjectMessageList(int userId)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select top 1 a.MsgCount,a.ProjectID,FrontUserID,msg1.* from (");
+            strSql.Append("select a.MsgCount,a.ProjectID,FrontUserID,msg1.* from (");
             strSql.Append("   select count(MessageId) as MsgCount,max(MessageId) as LastMessageId,ProjectId , [From] as FrontUserID");
             strSql.Append("     from T_Message where MsgCategory='FrontToBack' and ProjectID is not null");
             strSql.Append("      group by ProjectID, [from]");
@@ -413,19 +413,19 @@ namespace QuasaLia.TELLALOR.Users
             strSql.Append("                       ut.LoginName as ToUserName, ut.ID as ToUserID, '' as ToUserPhoto,");
             strSql.Append("                       msg.* from T_Message  msg");
             strSql.Append("                 join T_User uf");
-            strSql.Append("                      on msg.[to] = uf.UserID");
+            strSql.Append("                      on msg.[From] = uf.UserID");
             strSql.Append("                  join T_Administrators ut");
-            strSql.Append("                     on msg.[from]=ut.ID");
-            strSql.Append("             where ProposalID=@ProposalID and [From]=@UserId and [to]=@FrontUserId and [MsgCategory]='BackToFront'");
+            strSql.Append("                     on msg.[to]=ut.ID");
+            strSql.Append("             where ProposalID=@ProposalID and [To]=@UserId and [from]=@FrontUserId and [MsgCategory]='FrontToBack'");
             strSql.Append("             union all");
             strSql.Append("             select uf.LoginName as FromUserName, uf.ID as FromUserID, '' as FromUserPhoto,");
             strSql.Append("                   ut.NickName as ToUserName, ut.UserID as ToUserID, ut.Photo as ToUserPhoto,");
             strSql.Append("                   msg.* from T_Message  msg");
             strSql.Append("                join T_Administrators uf");
-            strSql.Append("                   on msg.[to] = uf.ID");
+            strSql.Append("                   on msg.[From] = uf.ID");
             strSql.Append("                join T_User ut");
-            strSql.Append("                    on msg.[from] = ut.UserID");
-            strSql.Append("            where ProposalID=@ProposalID and [To]=@UserId and [from]=@FrontUserId and [MsgCategory]='FrontToBack') msg");
+            strSql.Append("                    on msg.[To] = ut.UserID");
+            strSql.Append("            where ProposalID=@ProposalID and [From]=@UserId and [to]=@FrontUserId and [MsgCategory]='BackToFront') msg");
             strSql.Append("            left outer join T_ProjectProposal proposal");
             strSql.Append("                            on msg.ProposalID = proposal.ProposalID order by msg.createdTime desc");
 
@@ -487,7 +487,7 @@ namespace QuasaLia.TELLALOR.Users
         /// <returns></returns>
         public int GetMyTargetUserForFrontToFront(int userId, int projectId)
         {
-            string strSql = "select top 1 case when [From] = @UserId then [To] else [From] end as TargetUser from T_Message where msgCategory='FrontToFront' and projectId=@ProjectId";
+            string strSql = "select top 1 case when [From] = @UserId then [To] else [From] end as TargetUser from T_Message where msgCategory='FrontToFront' and projectId=@ProjectId and ([From] = @UserId or [To] = @UserId)";
             SqlParameter[] parameters = {
                  new SqlParameter("@UserId", userId),
                 new SqlParameter("@ProjectId",  projectId)
@@ -658,7 +658,7 @@ namespace QuasaLia.TELLALOR.Users
         /// <returns>未读个数</returns>
         public int GetUnreadMessageCount(int userId)
         {
-            string strSql = "  SELECT COUNT(*) FROM T_Message\r\n                        where ((MsgCategory = 'BackToFront' and [To] = @UserID) or (MsgCategory='FrontToFront' and ([From] =@UserID or [To] =@UserID)) or(MsgCategory='FrontToBack' and [from]=@UserID))\r\n                        and Status='UNREAD' ";
+            string strSql = "  SELECT COUNT(*) FROM T_Message\r\n                        where ((MsgCategory = 'BackToFront' and [To] = @UserID) or (MsgCategory='FrontToFront' and [To] =@UserID))\r\n                        and Status='UNREAD' ";
 
             return int.Parse(DBHelper.ExecuteScalar(strSql.ToString(), new SqlParameter[] { new SqlParameter("@UserID", userId) }).ToString());
         }

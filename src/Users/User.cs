@@ -483,7 +483,7 @@ namespace QuasaLia.TELLALOR.Users
 
             if (obj == null)
             {
-                return 1;
+                return 0;
             }
             else
             {

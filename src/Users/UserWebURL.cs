@@ -75,14 +75,15 @@ namespace QuasaLia.TELLALOR.Users
 			DBHelper.ExecuteSql(strSql.ToString(),parameters);
 		}
 		
-		public QuasaLia.WAModel.Users.UserWebURL GetModel()
+		public QuasaLia.WAModel.Users.UserWebURL GetModel(int urlId)
 		{
 			
 			StringBuilder strSql=new StringBuilder();
 			strSql.Append("select  top 1 UserID,Name,URL from T_UserWebURL ");
-			strSql.Append(" where ");
+			strSql.Append(" where UrlId=@UrlId");
 			SqlParameter[] parameters = {
-			};
+					new SqlParameter("@UrlId", SqlDbType.Int,4)			};
+			parameters[0].Value = urlId;
 
 			QuasaLia.WAModel.Users.UserWebURL model=new QuasaLia.WAModel.Users.UserWebURL();
 			DataSet ds=DBHelper.Query(strSql.ToString(),parameters);
@@ -94,6 +95,7 @@ namespace QuasaLia.TELLALOR.Users
 				}
 				model.Name=ds.Tables[0].Rows[0]["Name"].ToString();
 				model.URL=ds.Tables[0].Rows[0]["URL"].ToString();
+				model.UrlId=urlId;
 				return model;
 			}
 			else
