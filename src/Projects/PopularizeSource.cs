@@ -32,8 +32,8 @@ namespace QuasaLia.TELLALOR.Projects
         #region 删除推广源记录
         public void Delete(int sourceID)
         {
-            string strSql = "delete from T_PopularizeSource where SourceID=@SrouceID";
-            SqlParameter[] parameters = { new SqlParameter("@SrouceID", sourceID) };
+            string strSql = "delete from T_PopularizeSource where SourceID=@SourceID";
+            SqlParameter[] parameters = { new SqlParameter("@SourceID", sourceID) };
             DBHelper.ExecuteSql(strSql, parameters);
         }
         #endregion

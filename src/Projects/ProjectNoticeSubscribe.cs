@@ -144,7 +144,7 @@ namespace QuasaLia.TELLALOR.Projects
             {
                 strSql.Append(" where " + strWhere);
             }
-            strSql.Append(" order by " + filedOrder + "");
+            strSql.Append(" order by " + filedOrder);
             return DBHelper.Query(strSql.ToString());
         }
 

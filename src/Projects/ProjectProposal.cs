@@ -215,7 +215,7 @@ namespace QuasaLia.TELLALOR.Projects
 			{
 				strSql.Append(" where "+strWhere);
 			}
-			strSql.Append(" order by " + filedOrder+"");
+			strSql.Append(" order by " + filedOrder);
 			return DBHelper.Query(strSql.ToString());
 		}
 
@@ -239,8 +239,8 @@ namespace QuasaLia.TELLALOR.Projects
                 strSql.Append("     \t\t\t\t\t\t\t\ton a.ID =   da.UserID ");
                 strSql.Append("\t\t\t\t\t\twhere a.LoginName = @LoginName  and ObjectType='Category')");
                 SqlParameter[] parameters = {
-                        new SqlParameter("@ProposalStatus", (object)(proposalStatus ?? "")),
-                        new SqlParameter("@LoginName", (object)(userName ?? "")) };
+                        new SqlParameter("@ProposalStatus", proposalStatus ?? ""),
+                        new SqlParameter("@LoginName", userName ?? "") };
                 return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
             }
             catch (Exception ex)

@@ -28,7 +28,7 @@ namespace QuasaLia.TELLALOR.Projects
             DBHelper.ExecuteSql(strSql.ToString(), parameters);
         }
 
-        public DataTable GetList(string @where,string order)
+        public DataTable GetList(string where,string order)
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select * from T_ProjectSurveyReport");

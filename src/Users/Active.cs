@@ -355,7 +355,7 @@ namespace QuasaLia.TELLALOR.Users
 					new SqlParameter("top",top),
 					new SqlParameter("userId",(object)userId ?? DBNull.Value)};
 
-            return DBHelper.Query(strSql.ToString(), parameters);
+            return DBHelper.Query(strSql, parameters);
         }
 
         public DataSet GetUserActiveDetail(int top, int? userId)
@@ -366,7 +366,7 @@ namespace QuasaLia.TELLALOR.Users
 					new SqlParameter("top",top),
 					new SqlParameter("userId",(object)userId ?? DBNull.Value)};
 
-            return DBHelper.Query(strSql.ToString(), parameters);
+            return DBHelper.Query(strSql, parameters);
         }
 
         /// <summary>
