@@ -202,7 +202,7 @@ namespace QuasaLia.TELLALOR.Projects
                 sql += " where " + where;
             }
 
-            return DBHelper.Query(sql.ToString()).Tables[0];
+            return DBHelper.Query(sql).Tables[0];
         }
 
 
@@ -241,18 +241,16 @@ namespace QuasaLia.TELLALOR.Projects
             if (projectCategoryId.HasValue)
             {
                 sql += " where  RecommendCategory=@RecommendCategory	AND ProjectCategoryID=@ProjectCategoryID";
-                DataTable oldData = DBHelper.Query(sql, new SqlParameter[] { new SqlParameter("@RecommendCategory", recommendedCategory),
+                DataTable dt = DBHelper.Query(sql, new SqlParameter[] { new SqlParameter("@RecommendCategory", recommendedCategory),
                     new SqlParameter("@ProjectCategoryID", projectCategoryId.Value) }).Tables[0];
 
-                return DataTableToShowModelList(oldData);
+                return DataTableToShowModelList(dt);
             }
 
             sql += "  where  RecommendCategory=@RecommendCategory	AND ProjectCategoryID IS NULL";
 
-            DataTable oldData1 = DBHelper.Query(sql, 
-                new SqlParameter[] { new SqlParameter("@RecommendCategory", recommendedCategory) }).Tables[0];
-
-            return DataTableToShowModelList(oldData1);
+            return DataTableToShowModelList(DBHelper.Query(sql, 
+                new SqlParameter[] { new SqlParameter("@RecommendCategory", recommendedCategory) }).Tables[0]);
         }
 
         /// <summary>
@@ -342,15 +340,13 @@ namespace QuasaLia.TELLALOR.Projects
 
             strSql.Append(") a where rownumber between @from and @to");
 
-            string mysql = strSql.ToString();
-
             SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@from",from),
                 new SqlParameter("@to",to)};
 
-            DataTable oldData = DBHelper.Query(mysql, parameters).Tables[0];
+            DataTable dt = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
 
-            return DataTableToShowModelList(oldData);
+            return DataTableToShowModelList(dt);
 
         }
 
@@ -389,14 +385,13 @@ namespace QuasaLia.TELLALOR.Projects
 
             strSql.Append(") a where rownumber between @from and @to");
 
-            string mysql = strSql.ToString();
             SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@from",from),
                 new SqlParameter("@to",to)};
 
-            DataTable oldData = DBHelper.Query(mysql, parameters).Tables[0];
+            DataTable dt = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
 
-            return DataTableToShowModelList(oldData);
+            return DataTableToShowModelList(dt);
 
         }
 
@@ -434,14 +429,13 @@ namespace QuasaLia.TELLALOR.Projects
             strSql.Append("                          having  Count(back.BackID)>60 or convert(int, SUM(isnull(back.Amount,0))/project.Goal*100)>100 ");
             strSql.Append(") a where rownumber between @from and @to");
 
-            string mysql = strSql.ToString();
             SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@from",from),
                 new SqlParameter("@to",to)};
 
-            DataTable oldData = DBHelper.Query(mysql, parameters).Tables[0];
+            DataTable dt = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
 
-            return DataTableToShowModelList(oldData);
+            return DataTableToShowModelList(dt);
         }
 
 
@@ -480,14 +474,13 @@ namespace QuasaLia.TELLALOR.Projects
             strSql.Append("                           having  DateDiff(d,GETDATE(),project.DueDate)<=3 and project.DueDate > getdate() ");
             strSql.Append(") a where rownumber between @from and @to");
 
-            string mysql = strSql.ToString();
             SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@from",from),
                 new SqlParameter("@to",to)};
 
-            DataTable oldData = DBHelper.Query(mysql, parameters).Tables[0];
+            DataTable dt = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
 
-            return DataTableToShowModelList(oldData);
+            return DataTableToShowModelList(dt);
         }
 
         /// <summary>
@@ -524,14 +517,13 @@ namespace QuasaLia.TELLALOR.Projects
             strSql.Append("                          having  convert(int, SUM(isnull(back.Amount,0))/project.Goal*100)>100  ");
             strSql.Append(") a where rownumber between @from and @to");
 
-            string mysql = strSql.ToString();
             SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@from",from),
                 new SqlParameter("@to",to)};
 
-            DataTable oldData = DBHelper.Query(mysql, parameters).Tables[0];
+            DataTable dt = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
 
-            return DataTableToShowModelList(oldData);
+            return DataTableToShowModelList(dt);
         }
 
         /// <summary>
@@ -568,14 +560,13 @@ namespace QuasaLia.TELLALOR.Projects
             strSql.Append("                          having  project.Goal<=1000    ");
             strSql.Append(") a where rownumber between @from and @to");
 
-            string mysql = strSql.ToString();
             SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@from",from),
                 new SqlParameter("@to",to)};
 
-            DataTable oldData = DBHelper.Query(mysql, parameters).Tables[0];
+            DataTable dt = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
 
-            return DataTableToShowModelList(oldData);
+            return DataTableToShowModelList(dt);
         }
 
 
@@ -790,7 +781,7 @@ namespace QuasaLia.TELLALOR.Projects
         /// <returns></returns>
         public DataTable GetAmountReport(int projectId)
         {
-         string mySql=@"select *, TotalOneAmount/TotalBackAmount*100 as AmountPercentage from (
+         string sql = @"select *, TotalOneAmount/TotalBackAmount*100 as AmountPercentage from (
                             select project.projectid, sum(back.Amount) as TotalBackAmount
                             from T_Project project
 	                            left join T_ProjectBack back
@@ -810,7 +801,7 @@ namespace QuasaLia.TELLALOR.Projects
             SqlParameter[] parameter = new SqlParameter[]{
                 new SqlParameter("@ProjectId",projectId)
             };
-            return DBHelper.Query(mySql, parameter).Tables[0];
+            return DBHelper.Query(sql, parameter).Tables[0];
         }
 
 

@@ -238,8 +238,7 @@ namespace QuasaLia.TELLALOR.Projects
                 strSql.Append(" where " + strWhere);
             }
             strSql.Append(@" group by u.UpdateID, u.UpdateTitle, u.Sequnce");
-            DataSet dsResult = DBHelper.Query(strSql.ToString());
-            return dsResult.Tables[0];
+            return DBHelper.Query(strSql.ToString()).Tables[0];
         }
 
         /// <summary>
@@ -399,7 +398,6 @@ namespace QuasaLia.TELLALOR.Projects
             updateViewModel.ProjectImage = "../ProjectPics/" + project.CreationCode + project.CategoryID + project.UserID + "140X105.jpg";
             updateViewModel.Sequence = update.Sequnce;
             updateViewModel.OnlyBacker = update.OnlyBacker;
-            updateViewModel.Sequence = update.Sequnce;
             return updateViewModel;
         }
 
@@ -412,8 +410,7 @@ namespace QuasaLia.TELLALOR.Projects
         public UpdateViewModel GetUpdateInfoById(int updateId)
         {
             WAModel.Projects.ProjectUpdate update = this.GetModel(updateId);
-            UpdateViewModel updateViewModel = update == null ? null : SetUpdateView(update);
-            return updateViewModel;
+            return update == null ? null : SetUpdateView(update);
         }
         /// <summary>
         /// 获得数据列表

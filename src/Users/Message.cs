@@ -232,9 +232,7 @@ namespace QuasaLia.TELLALOR.Users
                     new SqlParameter("@MessageCategory",MessageCategory.FrontToFront.ToString())
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取竞标方案消息
@@ -259,9 +257,7 @@ namespace QuasaLia.TELLALOR.Users
 					new SqlParameter("@UserId", userId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取项目列表消息--前台
@@ -290,9 +286,7 @@ namespace QuasaLia.TELLALOR.Users
 					new SqlParameter("@UserId", userId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取前台客户我的消息
@@ -319,8 +313,7 @@ namespace QuasaLia.TELLALOR.Users
                                           new SqlParameter("@MessageCategory",MessageCategory.FrontToFront.ToString())
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取前台与竞标方案消息
@@ -357,8 +350,7 @@ namespace QuasaLia.TELLALOR.Users
                                           new SqlParameter("@ProposalID", proposalId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取前快与项目消息
@@ -395,8 +387,7 @@ namespace QuasaLia.TELLALOR.Users
                                           new SqlParameter("@ProjectID", projectId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取客户与竞标方案消息-后台
@@ -435,8 +426,7 @@ namespace QuasaLia.TELLALOR.Users
                                           new SqlParameter("@ProposalID", proposalId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取客户与项目消息-后台
@@ -475,8 +465,7 @@ namespace QuasaLia.TELLALOR.Users
                                           new SqlParameter("@ProjectID", projectId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
 
         /// <summary>
@@ -616,9 +605,7 @@ namespace QuasaLia.TELLALOR.Users
 					new SqlParameter("@UserId", userId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
         /// <summary>
         /// 获取项目列表消息--后台
@@ -646,9 +633,7 @@ namespace QuasaLia.TELLALOR.Users
 					new SqlParameter("@UserId", userId)
             };
 
-            DataTable data = DBHelper.Query(strSql.ToString(), parameters).Tables[0];
-
-            return data;
+            return DBHelper.Query(strSql.ToString(), parameters).Tables[0];
         }
 
         /// <summary>
@@ -660,7 +645,7 @@ namespace QuasaLia.TELLALOR.Users
         {
             string strSql = "  SELECT COUNT(*) FROM T_Message\r\n                        where ((MsgCategory = 'BackToFront' and [To] = @UserID) or (MsgCategory='FrontToFront' and [To] =@UserID))\r\n                        and Status='UNREAD' ";
 
-            return int.Parse(DBHelper.ExecuteScalar(strSql.ToString(), new SqlParameter[] { new SqlParameter("@UserID", userId) }).ToString());
+            return int.Parse(DBHelper.ExecuteScalar(strSql, new SqlParameter[] { new SqlParameter("@UserID", userId) }).ToString());
         }
         #endregion  ExtensionMethod
     }
