@@ -110,8 +110,7 @@ namespace QuasaLia.TELLALOR.Projects
         public int GetStarredCountByUser(int userId)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select count(projectid) from t_");
-            strSql.Append("subscribe sub join t_user u on sub.email=u.email where u.userId=@userId");
+            strSql.Append("select count(projectid) from t_subscribe sub join t_user u on sub.email=u.email where u.userId=@userId");
 
             SqlParameter[] parameters ={
 					                                new SqlParameter("userId",userId)
